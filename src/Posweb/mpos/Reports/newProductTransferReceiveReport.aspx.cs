@@ -147,8 +147,8 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
                 if (Request.QueryString.Get("page") != null)
                 {
                     int page = Convert.ToInt32(Request.QueryString.Get("page"));
-                    rtnSQL = Session["invID"].ToString();
-                    ddListInventory.SelectedValue = (Session["invID"].ToString());
+                    rtnSQL = Session["PageInvID"].ToString();
+                    ddListInventory.SelectedValue = (Session["PageInvID"].ToString());
                     btnClick(page, langID);
                 }
             }
@@ -1828,6 +1828,8 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                         {
                             if (enumReportView == ReportGroupBy.By_Date)
                             {
+                                reportTable.Append("<td align='left'>" + listObj[row].DocumentDate + "</td>");
+                                csvRow += returnCSVString(listObj[row].DocumentDate) + strCSVDelimeter;
                                 if (reportFeatureType == FEATURETYPE_CYDEBEX_DUEDATE)
                                 {
                                     reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
@@ -1839,7 +1841,6 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                                     csvRow += returnCSVString(listObj[row].StoreCode) + strCSVDelimeter;
                                 }
 
-                                reportTable.Append("<td align='left'>" + listObj[row].DocumentDate + "</td>");
                                 reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
                                 reportTable.Append("<td align='left'>" + listObj[row].ReferenceDocumentNumber + "</td>");
                                 reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
@@ -1847,7 +1848,6 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                                 reportTable.Append("<td align='left'>" + listObj[row].FromInventoryName + "</td>");
 
 
-                                csvRow += returnCSVString(listObj[row].DocumentDate) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].DocumentNumber) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].ReferenceDocumentNumber) + strCSVDelimeter;
 
