@@ -2,9 +2,7 @@
 -- Safe to load again: tables are created when missing and the reference rows are reloaded.
 
 CREATE TABLE IF NOT EXISTS property (
-    PropertyID INT NOT NULL PRIMARY KEY,
-    PropertyName VARCHAR(100) NOT NULL DEFAULT '',
-    PropertyValue VARCHAR(255) NOT NULL DEFAULT ''
+    PropertyID INT NOT NULL PRIMARY KEY
 );
 
 CREATE TABLE IF NOT EXISTS ReportFeatureSetting (
@@ -59,7 +57,8 @@ CREATE TABLE IF NOT EXISTS materials (
     Deleted TINYINT NOT NULL DEFAULT 0
 );
 
--- No key: the page lists the types in the order of this table's rows.
+-- No key: the reference rows below are reloaded whole. The page's query has no ORDER BY; it lists the types
+-- in the order of documenttypegroupvalue's rows, so material receive (group 1) comes first.
 CREATE TABLE IF NOT EXISTS DocumentType (
     DocumentTypeID INT NOT NULL,
     ShopID INT NOT NULL,
