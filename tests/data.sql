@@ -18,7 +18,7 @@ INSERT INTO vendors VALUES (1, 1, 1, 'Vendor A', 0), (2, 1, 1, 'Vendor B', 0), (
 -- ReferenceDocumentNumber, VendorID, ProductLevelID, ToInventoryID, Remark
 INSERT INTO document VALUES
 (101, 39, 2, 'MR-101', '2026-01-05', NULL, 'INV-1', '', 1, 1, NULL, 'first'),
-(102, 39, 1, 'MR-102', '2026-01-06', NULL, 'INV-2', '', 3, 1, NULL, ''),
+(102, 39, 1, 'MR-102', '2026-01-06', NULL, 'INV-2', '', 3, 1, NULL, 'Bags <5kg> & boxes'),
 (103, 39, 2, 'MR-103', '2026-01-05', NULL, 'INV-3', '', 1, 2, NULL, ''),
 (104, 39, 2, 'MR-104', '2026-01-07', NULL, 'INV-4', '', 1, 1, NULL, ''),
 (105, 39, 2, 'MR-TODAY', CURDATE(), NULL, 'INV-5', '', 2, 2, NULL, ''),

@@ -34,7 +34,7 @@ namespace Posweb.Tests
                 "2026-01-05|MR-101|INV-1|M01|Jasmine Rice|Vendor A|kg|12.00|11.75|12.50|10.00|5.00|120.00|8.40|128.40|first",
                 "2026-01-05|MR-101|INV-1|M02|Fish Sauce|Vendor A|btl|19.00|18.50|20.00|4.00|0.00|80.00|5.60|85.60|first",
                 "*||||Total 2026-01-05||||||14.00|5.00|200.00|14.00|214.00|",
-                "2026-01-06|MR-102|INV-2|M03|Coffee Beans|Vendor C|kg|440.00|445.00|450.00|2.00|0.00|900.00|63.00|963.00|",
+                "2026-01-06|MR-102|INV-2|M03|Coffee Beans|Vendor C|kg|440.00|445.00|450.00|2.00|0.00|900.00|63.00|963.00|Bags <5kg> & boxes",
                 "*||||Total 2026-01-06||||||2.00|0.00|900.00|63.00|963.00|",
                 "*||||Net Total||||||16.00|5.00|1,100.00|77.00|1,177.00|"
             }, Lines(rows));
@@ -103,12 +103,14 @@ namespace Posweb.Tests
             var page = PageFor("39");
             page.Report(From5th, To6th);
             Assert.False(page.Has("lbtExportCSV"));
+            Assert.Contains("<td align='left'>Bags &lt;5kg&gt; &amp; boxes</td>", page.Html);
 
             page.Post("LinkButton1");
 
             Assert.Matches("attachment; filename=NewMaterialTransferReceive_\\d{14}\\.xls", page.Response.Content.Headers.ContentDisposition.ToString());
             Assert.StartsWith("<table", page.Html);
             Assert.Contains("<td align='left'>MR-102</td>", page.Html);
+            Assert.Contains("<td align='left'>Bags &lt;5kg&gt; &amp; boxes</td>", page.Html);
         }
 
         [Fact]

@@ -1613,7 +1613,7 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                 if (viewSummary == true)
                 {
                     reportTable.Append("<tr " + rowType + ">");
-                    reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
+                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
 
                     reportTable.Append("<td align='right'>" + listObj[row].Qty + "</td>");
 
@@ -1656,20 +1656,20 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                                     reportTable.Append("<td style='text-align:left;'>" + listObj[row].DueDate + "</td>");
                                     csvRow += returnCSVString(listObj[row].DueDate) + strCSVDelimeter;
                                 }
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialDeptName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].StoreCode + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialGroupName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialDeptName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].StoreCode) + "</td>");
 
                                 csvRow += returnCSVString(listObj[row].MaterialGroupName) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].MaterialDeptName) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].StoreCode) + strCSVDelimeter;
                             }
 
-                            reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
-                            reportTable.Append("<td align='left'>" + listObj[row].InvoiceReference + "</td>");
-                            reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
-                            reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
-                            reportTable.Append("<td align='left'>" + listObj[row].VendorName + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].DocumentNumber) + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].InvoiceReference) + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialCode) + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].VendorName) + "</td>");
 
                             csvRow += returnCSVString(listObj[row].DocumentNumber) + strCSVDelimeter;
                             csvRow += returnCSVString(listObj[row].InvoiceReference) + strCSVDelimeter;
@@ -1681,20 +1681,20 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                         {
                             if (reportFeatureType == FEATURETYPE_CYDEBEX_DUEDATE)
                             {
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialDeptName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].StoreCode + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialGroupName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialDeptName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].StoreCode) + "</td>");
 
                                 csvRow += returnCSVString(listObj[row].MaterialGroupName) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].MaterialDeptName) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].StoreCode) + strCSVDelimeter;
                             }
 
-                            reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
-                            reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialCode) + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
 
-                            reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
-                            reportTable.Append("<td align='left'>" + listObj[row].InvoiceReference + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].DocumentNumber) + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].InvoiceReference) + "</td>");
                             reportTable.Append("<td align='left'>" + listObj[row].DocumentDate + "</td>");
 
                             csvRow += returnCSVString(listObj[row].MaterialCode) + strCSVDelimeter;
@@ -1710,13 +1710,13 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
 
                             }
 
-                            reportTable.Append("<td align='left'>" + listObj[row].VendorName + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].VendorName) + "</td>");
                             csvRow += returnCSVString(listObj[row].VendorName) + strCSVDelimeter;
 
                         }
                         else if (enumReportView == ReportGroupBy.By_Document_Key)
                         {
-                            reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].DocumentNumber) + "</td>");
                             reportTable.Append("<td align='left'>" + listObj[row].DocumentDate + "</td>");
 
                             csvRow += returnCSVString(listObj[row].DocumentNumber) + strCSVDelimeter;
@@ -1728,31 +1728,31 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                                 csvRow += returnCSVString(listObj[row].DueDate) + strCSVDelimeter;
                             }
 
-                            reportTable.Append("<td align='left'>" + listObj[row].InvoiceReference + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].InvoiceReference) + "</td>");
 
                             csvRow += returnCSVString(listObj[row].InvoiceReference) + strCSVDelimeter;
 
                             if (reportFeatureType == FEATURETYPE_CYDEBEX_DUEDATE)
                             {
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialDeptName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].StoreCode + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialGroupName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialDeptName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].StoreCode) + "</td>");
 
                                 csvRow += returnCSVString(listObj[row].MaterialGroupName) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].MaterialDeptName) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].StoreCode) + strCSVDelimeter;
                             }
 
-                            reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
-                            reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
-                            reportTable.Append("<td align='left'>" + listObj[row].VendorName + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialCode) + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].VendorName) + "</td>");
                             csvRow += returnCSVString(listObj[row].MaterialCode) + strCSVDelimeter;
                             csvRow += returnCSVString(listObj[row].MaterialName) + strCSVDelimeter;
                             csvRow += returnCSVString(listObj[row].VendorName) + strCSVDelimeter;
                         }
                         else if (enumReportView == ReportGroupBy.By_Vendor)
                         {
-                            reportTable.Append("<td align='left'>" + listObj[row].VendorName + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].VendorName) + "</td>");
                             reportTable.Append("<td align='left'>" + listObj[row].DocumentDate + "</td>");
 
                             csvRow += returnCSVString(listObj[row].VendorName) + strCSVDelimeter;
@@ -1765,31 +1765,31 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                                 csvRow += returnCSVString(listObj[row].DueDate) + strCSVDelimeter;
                             }
 
-                            reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
-                            reportTable.Append("<td align='left'>" + listObj[row].InvoiceReference + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].DocumentNumber) + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].InvoiceReference) + "</td>");
                             csvRow += returnCSVString(listObj[row].DocumentNumber) + strCSVDelimeter;
                             csvRow += returnCSVString(listObj[row].InvoiceReference) + strCSVDelimeter;
 
                             if (reportFeatureType == FEATURETYPE_CYDEBEX_DUEDATE)
                             {
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialDeptName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].StoreCode + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialGroupName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialDeptName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].StoreCode) + "</td>");
 
                                 csvRow += returnCSVString(listObj[row].MaterialGroupName) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].MaterialDeptName) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].StoreCode) + strCSVDelimeter;
                             }
 
-                            reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
-                            reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialCode) + "</td>");
+                            reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
 
                             csvRow += returnCSVString(listObj[row].MaterialCode) + strCSVDelimeter;
                             csvRow += returnCSVString(listObj[row].MaterialName) + strCSVDelimeter;
                         }
 
 
-                        reportTable.Append("<td align='left'>" + listObj[row].UnitName + "</td>");
+                        reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].UnitName) + "</td>");
                         reportTable.Append("<td align='right'>" + listObj[row].LastPricePerUnit + "</td>");
                         reportTable.Append("<td align='right'>" + listObj[row].AveragePricePerUnit + "</td>");
                         reportTable.Append("<td align='right'>" + listObj[row].PricePerUnit + "</td>");
@@ -1803,7 +1803,7 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
 
                         reportTable.Append("<td align='right'>" + listObj[row].TotalPriceIncludeVAT + "</td>");
 
-                        reportTable.Append("<td align='left'>" + listObj[row].Remark + "</td>");
+                        reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].Remark) + "</td>");
                         reportTable.Append("</tr>");
 
                         csvRow += returnCSVString(listObj[row].UnitName) + strCSVDelimeter;
@@ -1832,20 +1832,20 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                                 csvRow += returnCSVString(listObj[row].DocumentDate) + strCSVDelimeter;
                                 if (reportFeatureType == FEATURETYPE_CYDEBEX_DUEDATE)
                                 {
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialDeptName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].StoreCode + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialGroupName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialDeptName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].StoreCode) + "</td>");
 
                                     csvRow += returnCSVString(listObj[row].MaterialGroupName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].MaterialDeptName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].StoreCode) + strCSVDelimeter;
                                 }
 
-                                reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].ReferenceDocumentNumber + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].FromInventoryName + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].DocumentNumber) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].ReferenceDocumentNumber) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialCode) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].FromInventoryName) + "</td>");
 
 
                                 csvRow += returnCSVString(listObj[row].DocumentNumber) + strCSVDelimeter;
@@ -1860,22 +1860,22 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                             {
                                 if (reportFeatureType == FEATURETYPE_CYDEBEX_DUEDATE)
                                 {
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialDeptName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].StoreCode + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialGroupName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialDeptName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].StoreCode) + "</td>");
 
                                     csvRow += returnCSVString(listObj[row].MaterialGroupName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].MaterialDeptName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].StoreCode) + strCSVDelimeter;
                                 }
 
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialCode) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
 
                                 reportTable.Append("<td align='left'>" + listObj[row].DocumentDate + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].ReferenceDocumentNumber + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].FromInventoryName + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].DocumentNumber) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].ReferenceDocumentNumber) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].FromInventoryName) + "</td>");
 
 
                                 csvRow += returnCSVString(listObj[row].MaterialCode) + strCSVDelimeter;
@@ -1889,8 +1889,8 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                             }
                             else if (enumReportView == ReportGroupBy.By_Document_Key)
                             {
-                                reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].ReferenceDocumentNumber + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].DocumentNumber) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].ReferenceDocumentNumber) + "</td>");
                                 reportTable.Append("<td align='left'>" + listObj[row].DocumentDate + "</td>");
 
                                 csvRow += returnCSVString(listObj[row].DocumentNumber) + strCSVDelimeter;
@@ -1899,9 +1899,9 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
 
                                 if (reportFeatureType == FEATURETYPE_CYDEBEX_DUEDATE)
                                 {
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialDeptName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].StoreCode + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialGroupName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialDeptName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].StoreCode) + "</td>");
 
                                     csvRow += returnCSVString(listObj[row].MaterialGroupName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].MaterialDeptName) + strCSVDelimeter;
@@ -1909,18 +1909,18 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
 
                                 }
 
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].FromInventoryName + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialCode) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].FromInventoryName) + "</td>");
                                 csvRow += returnCSVString(listObj[row].MaterialCode) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].MaterialName) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].FromInventoryName) + strCSVDelimeter;
                             }
                             else if (enumReportView == ReportGroupBy.By_Vendor)
                             {
-                                reportTable.Append("<td align='left'>" + listObj[row].FromInventoryName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].ReferenceDocumentNumber + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].FromInventoryName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].DocumentNumber) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].ReferenceDocumentNumber) + "</td>");
                                 reportTable.Append("<td align='left'>" + listObj[row].DocumentDate + "</td>");
 
                                 csvRow += returnCSVString(listObj[row].FromInventoryName) + strCSVDelimeter;
@@ -1930,9 +1930,9 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
 
                                 if (reportFeatureType == FEATURETYPE_CYDEBEX_DUEDATE)
                                 {
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialDeptName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].StoreCode + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialGroupName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialDeptName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].StoreCode) + "</td>");
 
                                     csvRow += returnCSVString(listObj[row].MaterialGroupName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].MaterialDeptName) + strCSVDelimeter;
@@ -1940,8 +1940,8 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
 
                                 }
 
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialCode) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
 
                                 csvRow += returnCSVString(listObj[row].MaterialCode) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].MaterialName) + strCSVDelimeter;
@@ -1954,9 +1954,9 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                             {
                                 if (reportFeatureType == FEATURETYPE_CYDEBEX_DUEDATE)
                                 {
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialDeptName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].StoreCode + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialGroupName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialDeptName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].StoreCode) + "</td>");
 
                                     csvRow += returnCSVString(listObj[row].MaterialGroupName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].MaterialDeptName) + strCSVDelimeter;
@@ -1964,10 +1964,10 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                                 }
 
                                 reportTable.Append("<td align='left'>" + listObj[row].DocumentDate + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].ToInventoryName + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].DocumentNumber) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialCode) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].ToInventoryName) + "</td>");
 
 
                                 csvRow += returnCSVString(listObj[row].DocumentDate) + strCSVDelimeter;
@@ -1982,21 +1982,21 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                             {
                                 if (reportFeatureType == FEATURETYPE_CYDEBEX_DUEDATE)
                                 {
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialDeptName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].StoreCode + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialGroupName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialDeptName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].StoreCode) + "</td>");
 
                                     csvRow += returnCSVString(listObj[row].MaterialGroupName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].MaterialDeptName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].StoreCode) + strCSVDelimeter;
                                 }
 
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialCode) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
 
                                 reportTable.Append("<td align='left'>" + listObj[row].DocumentDate + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].ToInventoryName + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].DocumentNumber) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].ToInventoryName) + "</td>");
 
 
                                 csvRow += returnCSVString(listObj[row].MaterialCode) + strCSVDelimeter;
@@ -2009,7 +2009,7 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                             }
                             else if (enumReportView == ReportGroupBy.By_Document_Key)
                             {
-                                reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].DocumentNumber) + "</td>");
                                 reportTable.Append("<td align='left'>" + listObj[row].DocumentDate + "</td>");
 
                                 csvRow += returnCSVString(listObj[row].DocumentNumber) + strCSVDelimeter;
@@ -2017,26 +2017,26 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
 
                                 if (reportFeatureType == FEATURETYPE_CYDEBEX_DUEDATE)
                                 {
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialDeptName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].StoreCode + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialGroupName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialDeptName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].StoreCode) + "</td>");
 
                                     csvRow += returnCSVString(listObj[row].MaterialGroupName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].MaterialDeptName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].StoreCode) + strCSVDelimeter;
                                 }
 
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].ToInventoryName + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialCode) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].ToInventoryName) + "</td>");
                                 csvRow += returnCSVString(listObj[row].MaterialCode) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].MaterialName) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].ToInventoryName) + strCSVDelimeter;
                             }
                             else if (enumReportView == ReportGroupBy.By_Vendor)
                             {
-                                reportTable.Append("<td align='left'>" + listObj[row].ToInventoryName + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].DocumentNumber + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].ToInventoryName) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].DocumentNumber) + "</td>");
                                 reportTable.Append("<td align='left'>" + listObj[row].DocumentDate + "</td>");
 
                                 csvRow += returnCSVString(listObj[row].ToInventoryName) + strCSVDelimeter;
@@ -2045,24 +2045,24 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
 
                                 if (reportFeatureType == FEATURETYPE_CYDEBEX_DUEDATE)
                                 {
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialGroupName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].MaterialDeptName + "</td>");
-                                    reportTable.Append("<td align='left'>" + listObj[row].StoreCode + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialGroupName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialDeptName) + "</td>");
+                                    reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].StoreCode) + "</td>");
 
                                     csvRow += returnCSVString(listObj[row].MaterialGroupName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].MaterialDeptName) + strCSVDelimeter;
                                     csvRow += returnCSVString(listObj[row].StoreCode) + strCSVDelimeter;
                                 }
 
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialCode + "</td>");
-                                reportTable.Append("<td align='left'>" + listObj[row].MaterialName + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialCode) + "</td>");
+                                reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].MaterialName) + "</td>");
 
                                 csvRow += returnCSVString(listObj[row].MaterialCode) + strCSVDelimeter;
                                 csvRow += returnCSVString(listObj[row].MaterialName) + strCSVDelimeter;
                             }
                         }
 
-                        reportTable.Append("<td align='left'>" + listObj[row].UnitName + "</td>");
+                        reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].UnitName) + "</td>");
                         reportTable.Append("<td align='right'>" + listObj[row].PricePerUnit + "</td>");
                         reportTable.Append("<td align='right'>" + listObj[row].Qty + "</td>");
 
@@ -2078,7 +2078,7 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
                             reportTable.Append("<td align='right'>" + listObj[row].TotalPriceWithOverHeadCostIncludeVAT + "</td>");
                         }
 
-                        reportTable.Append("<td align='left'>" + listObj[row].Remark + "</td>");
+                        reportTable.Append("<td align='left'>" + Server.HtmlEncode(listObj[row].Remark) + "</td>");
                         reportTable.Append("</tr>");
 
                         csvRow += returnCSVString(listObj[row].UnitName) + strCSVDelimeter;
