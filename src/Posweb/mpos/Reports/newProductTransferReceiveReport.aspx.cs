@@ -50,7 +50,7 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
         {
             
             String strSQL = "";
-            String rtnSQL = "";
+            String docTypeValue = "";
             int langID = Convert.ToInt32(Session["LangID"]);
             int viewType = 1;
             staffRoleId = Session["StaffRole"].ToString();
@@ -69,8 +69,8 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
             {
                 createDDListDocumentType(langID);
 
-                rtnSQL = ddListDocumentType.SelectedValue;
-                if (rtnSQL == "25" || rtnSQL == "3" ||rtnSQL == "47" || rtnSQL == "46")
+                docTypeValue = ddListDocumentType.SelectedValue;
+                if (docTypeValue == "25" || docTypeValue == "3" ||docTypeValue == "47" || docTypeValue == "46")
                 {
                     viewType = 2;
                 }
@@ -80,7 +80,7 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
                 }
 
                 createDDListReportView(langID, viewType);
-                createDDListDocumentStatus(rtnSQL);
+                createDDListDocumentStatus(docTypeValue);
 
                 createDDListMaterialGroup();
                 createDDListVendorGroup();
@@ -97,7 +97,7 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
                 }
 
                 //check sel doc type === savetransferfrom,transferfrom,savetransferto,transferto ?
-                if (rtnSQL == "25" || rtnSQL == "3" || rtnSQL == "47" || rtnSQL == "46")
+                if (docTypeValue == "25" || docTypeValue == "3" || docTypeValue == "47" || docTypeValue == "46")
                 {
                     Label10.Visible = false;
                     Label12.Visible = false;
@@ -111,7 +111,7 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
 
                     radioViewType.SelectedValue = "0";
                     
-                    if (rtnSQL == "25" || rtnSQL == "47")
+                    if (docTypeValue == "25" || docTypeValue == "47")
                     {
                         Label15.Text = "จากคลัง";
                     }
@@ -120,7 +120,7 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
                         Label15.Text = "ไปยังคลัง";
                     }
 
-                    if (rtnSQL == "46" || rtnSQL == "47")
+                    if (docTypeValue == "46" || docTypeValue == "47")
                     {
                         radioViewType.Enabled = true;
                     }
@@ -147,7 +147,6 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
                 if (Request.QueryString.Get("page") != null)
                 {
                     int page = Convert.ToInt32(Request.QueryString.Get("page"));
-                    rtnSQL = Session["PageInvID"].ToString();
                     ddListInventory.SelectedValue = (Session["PageInvID"].ToString());
                     btnClick(page, langID);
                 }
@@ -548,10 +547,10 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
     {
         int viewType = 1;
         int langID = Convert.ToInt32(Session["LangID"]);
-        string rtnSQL = ddListDocumentType.SelectedValue;
+        string docTypeValue = ddListDocumentType.SelectedValue;
 
         //check sel doc type === savetransferfrom,transferfrom,savetransferto,transferto ?
-        if (rtnSQL == "25" || rtnSQL == "3" || rtnSQL == "46" || rtnSQL == "47")
+        if (docTypeValue == "25" || docTypeValue == "3" || docTypeValue == "46" || docTypeValue == "47")
         {
             viewType = 2;
 
@@ -568,7 +567,7 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
             radioViewType.SelectedValue = "0";
             radioViewType.Enabled = false;
            
-            if (rtnSQL == "25" || rtnSQL == "46")
+            if (docTypeValue == "25" || docTypeValue == "46")
             {
                 Label15.Text = "จากคลัง";
             }
@@ -577,7 +576,7 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
                 Label15.Text = "ไปยังคลัง";
             }
 
-            if (rtnSQL == "46" || rtnSQL == "47")
+            if (docTypeValue == "46" || docTypeValue == "47")
             {
                 radioViewType.Enabled = true;
             }
@@ -603,7 +602,7 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
         }
 
         createDDListReportView(langID, viewType);
-        createDDListDocumentStatus(rtnSQL);
+        createDDListDocumentStatus(docTypeValue);
     }
 
     protected void ddListInventory_SelectedIndexChanged(object sender, EventArgs e)
