@@ -425,13 +425,13 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
     {
         int loop = 0;
 
-        DataTable rsMatGroup = getVendorGroupData();
+        DataTable rsVendorGroup = getVendorGroupData();
 
-        for (loop = 0; loop < rsMatGroup.Rows.Count; loop++)
+        for (loop = 0; loop < rsVendorGroup.Rows.Count; loop++)
         {
-            ddListVendorGroup.Items.Insert(loop, rsMatGroup.Rows[loop]["VendorGroupName"].ToString());
-            ddListVendorGroup.Items[loop].Value = (rsMatGroup.Rows[loop]["VendorGroupID"].ToString()
-                + "_" + rsMatGroup.Rows[loop]["ShopID"].ToString());
+            ddListVendorGroup.Items.Insert(loop, rsVendorGroup.Rows[loop]["VendorGroupName"].ToString());
+            ddListVendorGroup.Items[loop].Value = (rsVendorGroup.Rows[loop]["VendorGroupID"].ToString()
+                + "_" + rsVendorGroup.Rows[loop]["ShopID"].ToString());
         }
 
         ddListVendorGroup.Items.Insert(0, "All Vendor Group");
