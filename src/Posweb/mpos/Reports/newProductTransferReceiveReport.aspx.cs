@@ -211,14 +211,12 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
     {
         string[] stat;
         string[] valStat;
-        string operateDocument;
-        string operateVal;
+        string allStatusValue;
         int loop;
 
         stat = new string[] { "Save", "Approved" };
         valStat = new string[] { "1", "2" };
-        operateDocument = "";
-        operateVal = "";
+        allStatusValue = "";
 
 
         if (docType == "1")
@@ -232,18 +230,17 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
             ddListDocumentStatus.Items.Clear();
             for (loop = 0; loop < stat.Length; loop++)
             {
-                operateDocument = stat[loop].ToString();
-                ddListDocumentStatus.Items.Insert(loop, operateDocument);
+                ddListDocumentStatus.Items.Insert(loop, stat[loop]);
                 ddListDocumentStatus.Items[loop].Value = (valStat[loop]);
                 
                 if (loop != 0)
-                    operateVal += ",";
+                    allStatusValue += ",";
 
-                operateVal += (valStat[loop]);
+                allStatusValue += valStat[loop];
             }
 
             ddListDocumentStatus.Items.Insert(0, "All Status");
-            ddListDocumentStatus.Items[0].Value = (operateVal);
+            ddListDocumentStatus.Items[0].Value = allStatusValue;
         }
         catch (Exception ex)
         {
@@ -272,15 +269,15 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
             {
                 if (type == 1)
                 {
-                    lang_text = arrEng[loop].ToString();
+                    lang_text = arrEng[loop];
                     if (lang == 2)
-                        lang_text = arrThai[loop].ToString();
+                        lang_text = arrThai[loop];
                 }
                 else
                 {
-                    lang_text = arrEng2[loop].ToString();
+                    lang_text = arrEng2[loop];
                     if (lang == 2)
-                        lang_text = arrThai2[loop].ToString();
+                        lang_text = arrThai2[loop];
                 }
 
                 ddListReportView.Items.Insert(loop, lang_text);
@@ -466,9 +463,9 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
         {
             for (loop = 0; loop < arrEng.Length; loop++)
             {
-                lang_text = arrEng[loop].ToString();
+                lang_text = arrEng[loop];
                 if (lang == 2)
-                    lang_text = arrThai[loop].ToString();
+                    lang_text = arrThai[loop];
 
                 radioViewType.Items.Insert(loop, lang_text);
                 radioViewType.Items[loop].Value = loop.ToString();
