@@ -291,16 +291,7 @@ public partial class Reports_newProductTransferReceiveReport : System.Web.UI.Pag
     }
     protected void createDDListInventory()
     {
-        string valList = "";
-        int loop = 0;
-
         DataTable rsInv = getInventoryData("-1");
-
-        for (loop = 0; loop < rsInv.Rows.Count; loop++)
-        {
-            if (loop != 0) { valList += ","; }
-            valList += rsInv.Rows[loop]["ProductLevelID"].ToString();
-        }
 
         ddListInventory.DataSource = rsInv;
         ddListInventory.DataTextField = "ProductLevelName";
