@@ -1063,7 +1063,7 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
         if (viewSummary == true)
         {
             colCnt = 6;
-            reportTable.Append("<tr class='smallTdHeader' style='color: White; background-color: #507093;font-weight: bold; height: 40px;'>");
+            reportTable.Append("<tr class='smallTdHeader' style='color: White; background-color: " + columnHeaderColor + ";font-weight: bold; height: 40px;'>");
 
             reportTable.Append("<th align='center' style='min-width: 200px;'>" + showSTR + "</th>");
             reportTable.Append("<th align='center' style='min-width: 80px;'>QTY</th>");
@@ -1088,7 +1088,7 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
             {
                 colCnt = 16;
 
-                reportTable.Append("<tr class='smallTdHeader' style='color: White; background-color: #507093;font-weight: bold; height: 40px;'>");
+                reportTable.Append("<tr class='smallTdHeader' style='color: White; background-color: " + columnHeaderColor + ";font-weight: bold; height: 40px;'>");
 
                 csvRow = "";
                 if (enumReportView == ReportGroupBy.By_Date)
@@ -1275,7 +1275,7 @@ AND ShopID IN(" + sqlIdList(arrSplitResult[1]) + ")";
             {
                 csvRow = "";
                 colCnt = 8;
-                reportTable.Append("<tr class='smallTdHeader' style='color: White; background-color: #507093;font-weight: bold; height: 40px;'>");
+                reportTable.Append("<tr class='smallTdHeader' style='color: White; background-color: " + columnHeaderColor + ";font-weight: bold; height: 40px;'>");
 
                 if (enumDocType == ReportType.View_Transfer)
                 {
